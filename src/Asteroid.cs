@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate void VisibilityEvent (bool visible, GameObject gobj);  // delegate
 
 public class Asteroid : MonoBehaviour {
 	
