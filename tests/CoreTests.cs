@@ -81,7 +81,6 @@ public class CoreTests : World {
 	[Fact]
 	public void PlayerDiesAfterTheFadeOnlyInADeathTrigger() {
 		Player(Vector3.zero);
-		PlayerController.Dead = PlayerController.deathTriggered = false;
 		ScreenOverlay overlay = head.GetComponent<ScreenOverlay>();
 		overlay.enabled = false;
 		Trigger(Vector3.zero).gameObject.tag = "Water";

@@ -24,6 +24,7 @@ public class World {
 	public World() {
 		Engine.Reset();
 		Spy.made.Clear();
+		PlayerController.Dead = PlayerController.deathTriggered = false;
 	}
 
 	protected static GameObject Obj(string name, Transform parent = null, Vector3 pos = default(Vector3), bool active = true) {
@@ -47,6 +48,12 @@ public class World {
 		TriggerEventSource t = go.AddComponent<TriggerEventSource>();
 		t.id = id;
 		return t;
+	}
+
+	protected static LightEffects Lamp() {
+		GameObject go = Obj("Lamp");
+		go.AddComponent<Light>();
+		return go.AddComponent<LightEffects>();
 	}
 
 	protected static AudioClip[] Clips(string name, int count, float length = 0.5f) {
@@ -80,6 +87,10 @@ public class World {
 		Vector3 dir = target - head.transform.position;
 		head.transform.rotation = Quaternion.LookRotation(at ? dir : -dir);
 		Frames(2);
+	}
+
+	protected static void Near(Vector3 expected, Vector3 actual) {
+		Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected.x + "," + expected.y + "," + expected.z + " is not " + actual.x + "," + actual.y + "," + actual.z);
 	}
 
 	protected static void Frames(int n) {
