@@ -23,7 +23,7 @@ public class ChapterOneTests : World {
 	Scene1 BuildScene1() {
 		Player(Vector3.zero);
 		Services();
-		GameObject go = Obj("Scene1", null, default(Vector3), false);
+		GameObject go = Off("Scene1");
 		go.AddComponent<AudioSource>();
 		Scene1 s = go.AddComponent<Scene1>();
 		s.track = Clips("track", 15, 60);
@@ -35,17 +35,17 @@ public class ChapterOneTests : World {
 		s.smallForest = Obj("Forest");
 		s.whitePlane = Obj("Plane");
 		s.bridge = Obj("Bridge");
-		s.CastlePart = Obj("Castle", null, default(Vector3), false);
-		s.clouds = Obj("Clouds", null, default(Vector3), false);
+		s.CastlePart = Off("Castle");
+		s.clouds = Off("Clouds");
 		s.clouds.AddComponent<ParticleSystem>();
-		s.SmallMeteorites = Obj("Meteorites", null, default(Vector3), false);
+		s.SmallMeteorites = Off("Meteorites");
 		s.SmallMeteorites.AddComponent<ParticleSystem>();
-		s.ForestGlow = Obj("Glow", null, default(Vector3), false);
+		s.ForestGlow = Off("Glow");
 		Obj("Sparks", s.ForestGlow.transform).AddComponent<ParticleSystem>();
-		s.WalkAroundHelp = Obj("Help", null, default(Vector3), false).AddComponent<HelpHUDItem>();
+		s.WalkAroundHelp = Off("Help").AddComponent<HelpHUDItem>();
 		s.startPointLight = Lamp();
 		s.startDirectionalLight = Lamp();
-		s.flock = Obj("Flock", null, default(Vector3), false).AddComponent<FlockPositioner>();
+		s.flock = Off("Flock").AddComponent<FlockPositioner>();
 		s.flock.follow = player.transform;
 		s.spawnAsteroid = Obj("Spawn", null, new Vector3(10, 0, 0)).transform;
 		s.LastBridgePlatform = Platform(9, new Vector3(0, 0, -30));
@@ -170,7 +170,7 @@ public class ChapterOneTests : World {
 		Engine.Run(0.5f);
 		Assert.True(l[1].rigidbody.isKinematic);
 
-		GameObject go = Obj("Cycle", null, default(Vector3), false);
+		GameObject go = Off("Cycle");
 		BridgeConnectionTest cycle = go.AddComponent<BridgeConnectionTest>();
 		cycle.bridge = b;
 		cycle.bridgeConnectStart = s;
@@ -424,10 +424,11 @@ public class ChapterOneTests : World {
 	[Fact]
 	public void BevelCubesSpawnUntilStoppedAndShrinkWhenUnseenPastAQuarterTurn() {
 		Player(new Vector3(0, 0, -10));
-		GameObject prefab = Obj("Cube", null, default(Vector3), false);
+		GameObject prefab = Off("Cube");
 		prefab.AddComponent<MeshRenderer>();
 		prefab.AddComponent<VisibilityDetector>();
 		prefab.AddComponent<BevelCube>();
+		prefab.AddComponent<Spy>();
 		GameObject go = Obj("Generator");
 		BevelCubeGenerator gen = go.AddComponent<BevelCubeGenerator>();
 		gen.bevelcube_prefab = prefab;
@@ -447,11 +448,11 @@ public class ChapterOneTests : World {
 		Assert.True(cube.localScale.x < 0.5f);
 		Engine.Run(2);
 		Assert.True(cube == null);
-		int count = go.transform.childCount;
-		Assert.True(count >= 4);
+		int made = Spy.made.Count;
+		Assert.True(made >= 6);
 		BevelCubeGenerator.Stop();
 		Engine.Run(3);
-		Assert.InRange(go.transform.childCount, count, count + 1);
+		Assert.InRange(Spy.made.Count, made, made + 1);
 	}
 
 	[Fact]
@@ -497,7 +498,7 @@ public class ChapterOneTests : World {
 		glow.gameObject.AddComponent<BeginningParticles>();
 		GameObject dying = Obj("Dying");
 		dying.AddComponent<DieTimer>().SecondsToDie = 5;
-		GameObject prefab = Obj("Gen", null, default(Vector3), false);
+		GameObject prefab = Off("Gen");
 		prefab.AddComponent<Spy>();
 		GenObj gen = Obj("Generator").AddComponent<GenObj>();
 		gen.obj_prefab = prefab;

@@ -21,7 +21,7 @@ public class CoreTests : World {
 			foreach (KeyCode k in new[] { key, button }) {
 				Engine.Reset();
 				Scene1.SkipToDoor = Scene1.SkipToAsteroid = Scene2.skipToSpikes = Scene2.skipToMirror = k == key;
-				GameObject scene = Obj("Menu", null, default(Vector3), false);
+				GameObject scene = Off("Menu");
 				GameObject rig = Obj("Rig", scene.transform), plain = Obj("Camera", scene.transform, default(Vector3), false);
 				Menu menu = scene.AddComponent<Menu>();
 				menu.camera = rig.AddComponent<OVRCameraController>();
@@ -132,12 +132,9 @@ public class CoreTests : World {
 		Player(Vector3.zero);
 		Services();
 		Scene2 scene = Chapter2();
-		GameObject go = Obj("Clock", null, new Vector3(0, 0, 10), false);
-		Transform hand = Obj("HourHand", go.transform, go.transform.position).transform;
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<VisibilityDetector>();
-		Clock clock = go.AddComponent<Clock>();
-		go.SetActive(true);
+		Clock clock = BuildClock(new Vector3(0, 0, 10));
+		GameObject go = clock.gameObject;
+		Transform hand = go.transform.Find("HourHand");
 		Assert.Same(clock, Clock.CurrentClock);
 		Look(go.transform.position);
 		Engine.Run(1);

@@ -35,6 +35,10 @@ public class World {
 		return go;
 	}
 
+	protected static GameObject Off(string name) {
+		return Obj(name, null, default(Vector3), false);
+	}
+
 	protected static VisibilityDetector Seen(string name, Transform parent, Vector3 pos) {
 		GameObject go = Obj(name, parent, pos);
 		go.AddComponent<MeshRenderer>();
@@ -50,10 +54,22 @@ public class World {
 		return t;
 	}
 
-	protected static LightEffects Lamp() {
-		GameObject go = Obj("Lamp");
-		go.AddComponent<Light>();
-		return go.AddComponent<LightEffects>();
+	protected static LightEffects Lamp(float intensity = 1) {
+		GameObject go = Obj("Lamp", null, default(Vector3), false);
+		go.AddComponent<Light>().intensity = intensity;
+		LightEffects fx = go.AddComponent<LightEffects>();
+		go.SetActive(true);
+		return fx;
+	}
+
+	protected static Clock BuildClock(Vector3 pos) {
+		GameObject go = Obj("Clock", null, pos, false);
+		Obj("HourHand", go.transform, pos);
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<VisibilityDetector>();
+		Clock clock = go.AddComponent<Clock>();
+		go.SetActive(true);
+		return clock;
 	}
 
 	protected static AudioClip[] Clips(string name, int count, float length = 0.5f) {
@@ -111,7 +127,7 @@ public class World {
 	}
 
 	static GameObject Prefab<T>() where T : Component, new() {
-		GameObject p = Obj(typeof(T).Name, null, default(Vector3), false);
+		GameObject p = Off(typeof(T).Name);
 		p.AddComponent<AudioSource>();
 		p.AddComponent<T>();
 		p.AddComponent<Spy>();
@@ -129,12 +145,12 @@ public class World {
 	}
 
 	protected static List<AudioSource> Sounds(AudioClip clip) {
-		return Spy.made.Where(g => g.GetComponent<SoundObject>() != null && g.audio.clip == clip).Select(g => g.audio).ToList();
+		return Spy.made.Where(g => g.GetComponents<SoundObject>().Length > 0 && g.GetComponents<AudioSource>()[0].clip == clip).Select(g => g.audio).ToList();
 	}
 
 	// The chapter two director with its tracks and lines; disabled, it only serves the statics.
 	protected static Scene2 Chapter2(bool run = false) {
-		GameObject go = Obj("Scene2", null, default(Vector3), false);
+		GameObject go = Off("Scene2");
 		go.AddComponent<AudioSource>();
 		Scene2 s = go.AddComponent<Scene2>();
 		s.track = Clips("track", 15, 60);
@@ -155,20 +171,20 @@ public class World {
 	}
 
 	protected static Bridge BuildBridge(Transform start, Transform end) {
-		GameObject go = Obj("Bridge", null, default(Vector3), false);
+		GameObject go = Off("Bridge");
 		Bridge b = go.AddComponent<Bridge>();
 		b.Length = 4;
 		b.init_start = start;
 		b.init_end = end;
-		b.rope_prefab = Obj("Rope", null, default(Vector3), false);
+		b.rope_prefab = Off("Rope");
 		b.rope_prefab.AddComponent<UltimateRope>();
-		b.segment_prefab = Obj("Plank", null, default(Vector3), false);
+		b.segment_prefab = Off("Plank");
 		b.segment_prefab.AddComponent<FixedJoint>();
 		b.segment_prefab.AddComponent<FixedJoint>();
-		b.side_prefab = Obj("Rail", null, default(Vector3), false);
+		b.side_prefab = Off("Rail");
 		b.side_prefab.AddComponent<HingeJoint>();
 		b.side_prefab.AddComponent<HingeJoint>();
-		b.bridgeLinker_prefab = Obj("Linker", null, default(Vector3), false);
+		b.bridgeLinker_prefab = Off("Linker");
 		b.bridgeLinker_prefab.AddComponent<Rigidbody>();
 		b.bridgeLinker_prefab.AddComponent<BridgeLinker>();
 		go.SetActive(true);

@@ -35,7 +35,7 @@ namespace UnityEngine {
 				if (go.activeInHierarchy)
 					foreach (AudioSource source in go.GetComponents<AudioSource>()) {
 						source.time += dt;
-						if (source.isPlaying && !source.loop && source.time >= source.clip.length)
+						if (source.isPlaying && !source.loop && (source.clip == null || source.time >= source.clip.length))
 							source.isPlaying = false;
 					}
 		}
