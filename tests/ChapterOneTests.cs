@@ -149,7 +149,8 @@ public class ChapterOneTests : World {
 		for (int i = 0; i < 4; i++)
 			Assert.Equal(new[] { link(0, i), link(1, i), link(2, i), link(0, i), link(3, i), link(1, i) },
 				new Joint[] { planks[2 * i], planks[2 * i + 1], rails[4 * i], rails[4 * i + 1], rails[4 * i + 2], rails[4 * i + 3] }.Select(j => j.connectedBody));
-		BridgeLinker[] l = Linkers(b);
+		// Start and end linkers alternate, rope by rope: floor 0, floor 1, rail 0, rail 1.
+		BridgeLinker[] l = b.GetComponentsInChildren<BridgeLinker>();
 		string[] anchors = { "B0", "B1", "T0", "T1" };
 		Engine.Run(0.5f);
 		Assert.NotEqual(s.Find("B0").position, l[0].transform.position);
@@ -194,7 +195,7 @@ public class ChapterOneTests : World {
 		Platform(2, new Vector3(0, 0, 40));
 		Transform first = Group("First", new Vector3(0, 0, -20));
 		Bridge b = BuildBridge(first, p0.bridgeConnectionGroup);
-		BridgeLinker[] l = Linkers(b);
+		BridgeLinker[] l = b.GetComponentsInChildren<BridgeLinker>();
 		Assert.Equal(1.5f, p0.bridgeConnectionGroup.Find("B1").localPosition.z);
 		Assert.Equal(-1.5f, p1.bridgeConnectionGroup.Find("B1").localPosition.z);
 		Scene1.State = Scene1.SceneState.Dark;
@@ -513,7 +514,7 @@ public class ChapterOneTests : World {
 		Engine.Run(1.2f);
 		Assert.Equal(6, island.transform.position.y, 3);
 		Assert.Equal(350, island.transform.eulerAngles.y, 1);
-		Near(new Vector3(2, 3, 10), flock.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(2, 3, 10), flock.transform.position) < 0.01f);
 		Assert.Equal(288, fan.localEulerAngles.y, 1);
 		Assert.NotEqual(Vector3.zero, lamp.velocity);
 		Assert.Equal(0.084f, glow.startColor.a, 3);

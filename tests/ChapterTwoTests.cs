@@ -10,8 +10,6 @@ public class ChapterTwoTests : World {
 		s.player = player.transform;
 		s.spikeSpawn = Obj("SpikeSpawn", null, new Vector3(20, 0, 0)).transform;
 		s.mirrorSpawn = Obj("MirrorSpawn", null, new Vector3(0, 0, 20)).transform;
-		s.mirrorRoom = Off("MirrorRoom").AddComponent<MirrorRoom>();
-		s.mirrorRoom.activateObjects = new[] { Off("Inside") };
 		s.beginningLamps = new[] { Lamp(2), Lamp() };
 		return s;
 	}
@@ -158,10 +156,6 @@ public class ChapterTwoTests : World {
 		Player(new Vector3(0, 0, -5));
 		Services();
 		Scene2 s = Chapter2();
-		s.doorRoom = Obj("DoorRoom").AddComponent<DoorRoom>();
-		s.doorRoom.enabled = false;
-		s.mirrorRoom = Off("MirrorRoom").AddComponent<MirrorRoom>();
-		s.mirrorRoom.activateObjects = new[] { Off("Inside") };
 		SpikeRoom room = Obj("SpikeRoom").AddComponent<SpikeRoom>();
 		Vector3 door = new Vector3(0, 0, 20), spike = new Vector3(20, 0, 0), exit = new Vector3(0, 0, -20);
 		room.roomEnterTrigger = Trigger(Vector3.zero);
@@ -262,7 +256,6 @@ public class ChapterTwoTests : World {
 		Player(Vector3.zero);
 		Services();
 		Scene2 s = Chapter2();
-		(s.spikeRoom = Obj("SpikeRoom").AddComponent<SpikeRoom>()).enabled = false;
 		GameObject go = Off("MirrorRoom");
 		MirrorRoom room = go.AddComponent<MirrorRoom>();
 		room.ringParticlesHolder = Obj("Rings").transform;
@@ -278,10 +271,10 @@ public class ChapterTwoTests : World {
 		Obj("MirrorRod", room.mirrorHolder.transform);
 		room.mirrorHolder.MaxSpinSpeed = 180;
 		room.gateWalkThroughTrigger = Trigger(new Vector3(0, 0, 15));
-		room.mirrorMoveTrigger = Trigger(new Vector3(0, 0, 20));
-		room.mirrorMoveTrigger.gameObject.AddComponent<MeshRenderer>();
-		room.mirrorMoveTrigger.gameObject.AddComponent<ParticleSystem>();
-		room.mirrorMoveTrigger.gameObject.AddComponent<Light>();
+		GameObject move = (room.mirrorMoveTrigger = Trigger(new Vector3(0, 0, 20))).gameObject;
+		move.AddComponent<MeshRenderer>();
+		move.AddComponent<ParticleSystem>();
+		move.AddComponent<Light>();
 		room.creditsTrigger = Trigger(new Vector3(0, 0, -20));
 		room.playerCredits = Off("Credits");
 		room.mirrorActivation = Off("Activation");

@@ -105,10 +105,6 @@ public class World {
 		Frames(2);
 	}
 
-	protected static void Near(Vector3 expected, Vector3 actual) {
-		Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected.x + "," + expected.y + "," + expected.z + " is not " + actual.x + "," + actual.y + "," + actual.z);
-	}
-
 	protected static void Frames(int n) {
 		for (int i = 0; i < n; i++)
 			Engine.Step(0.02f);
@@ -148,7 +144,7 @@ public class World {
 		return Spy.made.Where(g => g.GetComponents<SoundObject>().Length > 0 && g.GetComponents<AudioSource>()[0].clip == clip).Select(g => g.audio).ToList();
 	}
 
-	// The chapter two director with its tracks and lines; disabled, it only serves the statics.
+	// The chapter two director with its tracks, lines and rooms; disabled, it only serves the statics.
 	protected static Scene2 Chapter2(bool run = false) {
 		GameObject go = Off("Scene2");
 		go.AddComponent<AudioSource>();
@@ -156,6 +152,10 @@ public class World {
 		s.track = Clips("track", 15, 60);
 		s.spikes_secondary_track = new AudioClip("secondary", 60);
 		s.lines = Clips("line", 18);
+		(s.doorRoom = Obj("DoorRoom").AddComponent<DoorRoom>()).enabled = false;
+		(s.spikeRoom = Obj("SpikeRoom").AddComponent<SpikeRoom>()).enabled = false;
+		s.mirrorRoom = Off("MirrorRoom").AddComponent<MirrorRoom>();
+		s.mirrorRoom.activateObjects = new[] { Off("Inside") };
 		s.enabled = run;
 		go.SetActive(true);
 		return s;
@@ -189,11 +189,6 @@ public class World {
 		b.bridgeLinker_prefab.AddComponent<BridgeLinker>();
 		go.SetActive(true);
 		return b;
-	}
-
-	// Start and end linkers alternate, rope by rope: floor 0, floor 1, rail 0, rail 1.
-	protected static BridgeLinker[] Linkers(Bridge b) {
-		return b.GetComponentsInChildren<BridgeLinker>();
 	}
 
 	protected static Asteroid BuildAsteroid(Vector3 pos, bool active = true) {

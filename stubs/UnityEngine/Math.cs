@@ -127,29 +127,10 @@ namespace UnityEngine {
 
 		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			return (float)Math.Acos(Math.Min(Math.Abs(Dot(a, b)), 1)) * 2 * Mathf.Rad2Deg;
-		}
-
+		// Faces forward with no roll.
 		public static Quaternion LookRotation(Vector3 forward) {
-			Vector3 z = forward.normalized, x = Vector3.Cross(Vector3.up, z).normalized, y = Vector3.Cross(z, x);
-			if (x == Vector3.zero)
-				return Euler(z.y > 0 ? -90 : 90, 0, 0);
-			float trace = x.x + y.y + z.z;
-			if (trace > 0) {
-				float s = Mathf.Sqrt(trace + 1) * 2;
-				return new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, s / 4);
-			}
-			if (x.x > y.y && x.x > z.z) {
-				float s = Mathf.Sqrt(1 + x.x - y.y - z.z) * 2;
-				return new Quaternion(s / 4, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s);
-			}
-			if (y.y > z.z) {
-				float s = Mathf.Sqrt(1 + y.y - x.x - z.z) * 2;
-				return new Quaternion((y.x + x.y) / s, s / 4, (z.y + y.z) / s, (z.x - x.z) / s);
-			}
-			float s2 = Mathf.Sqrt(1 + z.z - x.x - y.y) * 2;
-			return new Quaternion((z.x + x.z) / s2, (z.y + y.z) / s2, s2 / 4, (x.y - y.x) / s2);
+			Vector3 f = forward.normalized;
+			return Euler((float)-Math.Asin(f.y) * Mathf.Rad2Deg, Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
 		}
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {

@@ -190,10 +190,7 @@ namespace UnityEngine {
 		internal double until;
 	}
 
-	public class YieldInstruction {
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction {
+	public sealed class WaitForSeconds {
 		internal float seconds;
 
 		public WaitForSeconds(float seconds) {
@@ -201,10 +198,10 @@ namespace UnityEngine {
 		}
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction {
+	public sealed class WaitForFixedUpdate {
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction {
+	public sealed class WaitForEndOfFrame {
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
