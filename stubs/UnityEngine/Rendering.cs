@@ -8,6 +8,9 @@ namespace UnityEngine {
 	}
 
 	public class Texture : Object {
+		// Not in Unity, which loads textures from assets.
+		public Texture() {
+		}
 	}
 
 	public class RenderTexture : Texture {
