@@ -248,14 +248,19 @@ public class ChapterOneTests : World {
 			PuzzleRing r = go.AddComponent<PuzzleRing>();
 			r.StartDisabled = z > 20;
 			r.enable_sfx = new AudioClip("enable", 1);
-			go.SetActive(true);
+			go.SetActive(z < 20);
 			rings.Add(r);
 		}
 		PuzzleRing a = rings[0], b = rings[1], far = rings[2];
+		// Activates the far ring in Update when it goes out of view.
+		RandObject swap = Seen("Swap", null, Vector3.forward * 5).gameObject.AddComponent<RandObject>();
+		swap.objects = new[] { far.gameObject };
+		swap.StartInvisible = true;
 		Frames(3);
 		Assert.NotEqual(a.light.color, b.light.color);
 		Color before = a.RingColor;
 		Look(a.transform.position, false);
+		Assert.True(!far.Visible && far.light.color == Color.black);
 		Look(a.transform.position);
 		Assert.Equal(before, a.RingColor);
 		a.AllowColorChange = true;
@@ -266,7 +271,6 @@ public class ChapterOneTests : World {
 		Engine.Run(1);
 		Assert.Equal(before, a.RingColor);
 
-		Assert.Equal(Color.black, far.light.color);
 		Look(far.transform.position);
 		MoveTo(new Vector3(0, 0, 15));
 		Assert.True(far.StartDisabled);

@@ -51,9 +51,10 @@ public class CoreTests : World {
 		Assert.Equal(Vector3.zero, PlayerController.playerPos);
 		Assert.Equal(0, PlayerController.forwardAngle);
 		PlayerController.AllowMove = true;
+		ground.transform.position += Vector3.up * 0.2f;
 		Engine.Run(1);
 		Assert.Equal(3, PlayerController.playerPos.z, 1);
-		Assert.Equal(0, PlayerController.playerPos.y, 3);
+		Assert.Equal(0.2f, PlayerController.playerPos.y, 3);
 		PlayerController.AllowTurn = true;
 		Frames(10);
 		Assert.Equal(30, PlayerController.forwardAngle, 1);

@@ -31,9 +31,14 @@ namespace UnityEngine {
 	public class CharacterController : Collider {
 		public bool isGrounded { get; private set; }
 
-		// Moves axis by axis and stops at non-trigger boxes.
+		// Moves axis by axis and stops at non-trigger boxes. First, as Unity's controller pushes
+		// itself out, it steps onto the top of a box it already overlaps when that top is within
+		// stepOffset (0.3) of its feet, keeping a hair's gap so that the box no longer holds it.
 		public void Move(Vector3 motion) {
 			isGrounded = false;
+			foreach (Collider c in Physics.Live())
+				if (c.gameObject != gameObject && !c.isTrigger && Overlaps(c) && c.max.y - min.y <= 0.3f)
+					transform.position += Vector3.up * (c.max.y - min.y + 1e-4f);
 			for (int axis = 0; axis < 3; axis++) {
 				Vector3 step = Vector3.zero;
 				step[axis] = motion[axis];
