@@ -252,7 +252,7 @@ public class ChapterOneTests : World {
 			rings.Add(r);
 		}
 		PuzzleRing a = rings[0], b = rings[1], far = rings[2];
-		// Activates the far ring in Update when it goes out of view.
+		// Activates the far ring in Update when the swap goes out of view.
 		RandObject swap = Seen("Swap", null, Vector3.forward * 5).gameObject.AddComponent<RandObject>();
 		swap.objects = new[] { far.gameObject };
 		swap.StartInvisible = true;
