@@ -17,7 +17,7 @@ public class BallBounce : MonoBehaviour
 	void FixedUpdate()
 	{
 		float timestep = UnityEngine.Time.fixedDeltaTime * timescale;
-		float acc = -9.81f * timestep;
+		float acc = -9.81f;
 
 		if (py < ground)
 			acc += spring * (ground - py) / mass;

@@ -7,8 +7,8 @@ public class InvisibleMat : MonoBehaviour {
 
 
 	/// <summary>
-	/// Captures shared materials once; renderers added later have no entry and fail when made
-	/// visible again.
+	/// Captures shared materials; each swap to invisible saves them again, so renderers added or
+	/// activated later are restored too.
 	/// </summary>
 	void Awake(){
 		invisibleMat = GlobalData.Data.InvisibleMaterial;
@@ -33,6 +33,7 @@ public class InvisibleMat : MonoBehaviour {
 			foreach(Renderer r in transform.GetComponentsInChildren<Renderer>())
 			{
 				if(value) {
+					origMaterials[r] = r.sharedMaterials;
 					// One invisible slot per submesh so every submesh is covered.
 					Material[] invisArray = new Material[r.sharedMaterials.Length];
 					for(int i=0; i < invisArray.Length; i++)
@@ -40,7 +41,7 @@ public class InvisibleMat : MonoBehaviour {
 						invisArray[i] = invisibleMat;
 					}
 					r.sharedMaterials = invisArray;
-				} else {
+				} else if(origMaterials.ContainsKey(r)) {
 					r.sharedMaterials = origMaterials[r];
 				}
 			}

@@ -118,10 +118,10 @@ public class ServicesTests : World {
 		GameObject go = Off("Thing");
 		MeshRenderer r = go.AddComponent<MeshRenderer>();
 		r.sharedMaterials = new[] { a, b };
-		MeshRenderer child = Obj("Part", go.transform).AddComponent<MeshRenderer>();
-		child.sharedMaterial = c;
 		InvisibleMat inv = go.AddComponent<InvisibleMat>();
 		go.SetActive(true);
+		MeshRenderer child = Obj("Part", go.transform).AddComponent<MeshRenderer>();
+		child.sharedMaterial = c;
 		inv.Invisible = true;
 		Material[] hidden = r.sharedMaterials;
 		Assert.Equal(new[] { data.InvisibleMaterial, data.InvisibleMaterial, data.InvisibleMaterial }, new[] { hidden[0], hidden[1], child.sharedMaterial });
@@ -162,12 +162,11 @@ public class ServicesTests : World {
 		MegaStretch stretch = ball.AddComponent<MegaStretch>();
 		MegaModifyObject mod = ball.AddComponent<MegaModifyObject>();
 		BallBounce b = ball.AddComponent<BallBounce>();
-		Engine.Run(1);
-		Assert.True(b.py < 1 && b.vel < 0 && ball.transform.position.y == b.py && stretch.amount == 0);
-		b.py = -0.5f;
-		b.vel = 0;
-		Frames(1);
-		Assert.Equal(-0.5f, stretch.amount, 2);
+		Engine.Run(0.2f);
+		Assert.True(b.py < 0.9f && b.vel < 0 && ball.transform.position.y == b.py && stretch.amount == 0);
+		while (b.py > -0.5f)
+			Frames(1);
+		Assert.Equal(b.py, stretch.amount);
 		Assert.True(mod.enabled && ball.transform.position.y == 0);
 		while (b.py < 0)
 			Frames(1);
