@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Coloured ring that takes a new colour each time it comes into view; RingColor gives the colour
+/// Coloured ring that takes a new colour each time it goes out of view; RingColor gives the colour
 /// from the last visible moment.
 /// </summary>
 public class PuzzleRing : MonoBehaviour {
@@ -99,7 +99,7 @@ public class PuzzleRing : MonoBehaviour {
 		}
 		// LastSeenColor is saved before changing, so RingColor keeps the colour the player saw
 		// while the ring is out of view.
-		if(visible && AllowColorChange && !StartDisabled) {
+		if(!visible && AllowColorChange && !StartDisabled) {
 			LastSeenColor = CurrentColor;
 			ChangeColor(UniqueColor());
 			PlaySound.Play(Random.Range(0,2) == 0 ? GlobalData.Data.sfx_lowA : GlobalData.Data.sfx_lowC, transform.position);

@@ -265,11 +265,12 @@ public class ChapterOneTests : World {
 		Assert.Equal(before, a.RingColor);
 		a.AllowColorChange = true;
 		Look(a.transform.position, false);
+		Color shown = a.light.color;
 		Look(a.transform.position);
-		Assert.True(a.RingColor != before && a.RingColor == a.light.color && a.renderer.material.color == a.light.color);
+		Assert.True(a.RingColor != before && a.RingColor == shown && a.renderer.material.color == shown);
 		Look(a.transform.position, false);
 		Engine.Run(1);
-		Assert.Equal(before, a.RingColor);
+		Assert.True(a.RingColor == shown && a.light.color != shown);
 
 		Look(far.transform.position);
 		MoveTo(new Vector3(0, 0, 15));
