@@ -17,10 +17,10 @@ public class BevelCubeGenerator : MonoBehaviour {
 	IEnumerator Start () {
 		stop = false;
 		while(true) {
+			yield return new WaitForSeconds(Random.Range(0.5f,1f));
 			if(stop) {
 				break;
 			}
-			yield return new WaitForSeconds(Random.Range(0.5f,1f));
 			GameObject gobj = (GameObject)Instantiate(bevelcube_prefab);
 			gobj.transform.parent = transform;
 			gobj.GetComponent<BevelCube>().directionTest = directionSource;
