@@ -127,6 +127,7 @@ public class ServicesTests : World {
 		Assert.Equal(new[] { data.InvisibleMaterial, data.InvisibleMaterial, data.InvisibleMaterial }, new[] { hidden[0], hidden[1], child.sharedMaterial });
 		inv.Invisible = true;
 		Assert.Same(hidden, r.sharedMaterials);
+		Obj("Late", go.transform).AddComponent<MeshRenderer>().sharedMaterial = c;
 		inv.Invisible = false;
 		Assert.Equal(new[] { a, b, c }, new[] { r.sharedMaterials[0], r.sharedMaterials[1], child.sharedMaterial });
 
