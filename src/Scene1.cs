@@ -112,11 +112,11 @@ public class Scene1 : MonoBehaviour {
 		glassTube.gameObject.SetActive(false);
 		terrainPhase.SetActive(true);
 		terrainPhase.transform.position = new Vector3(0.0f,-1000.0f,0.0f);
-		foreach (Transform transform in activateObjects0) {
-			transform.gameObject.SetActive(false);
+		foreach (Transform activateObject in activateObjects0) {
+			activateObject.gameObject.SetActive(false);
 		}
-		foreach (Transform transform in activateObjects1) {
-			transform.gameObject.SetActive(false);
+		foreach (Transform activateObject in activateObjects1) {
+			activateObject.gameObject.SetActive(false);
 		}
 	}
 
@@ -186,8 +186,8 @@ public class Scene1 : MonoBehaviour {
 			State = SceneState.SmallChanges;
 			audio.clip = lines[2];
 			audio.Play();
-			foreach (Transform transform in activateObjects0) {
-				transform.gameObject.SetActive(true);
+			foreach (Transform activateObject in activateObjects0) {
+				activateObject.gameObject.SetActive(true);
 			}
 			LookAroundHelp.Activated = true;
 			yield return new WaitForSeconds(4.0f);
@@ -206,8 +206,8 @@ public class Scene1 : MonoBehaviour {
 			State = SceneState.BiggerChanges;
 			audio.clip = lines[3];
 			audio.Play();
-			foreach (Transform transform in activateObjects1) {
-				transform.gameObject.SetActive(true);
+			foreach (Transform activateObject in activateObjects1) {
+				activateObject.gameObject.SetActive(true);
 			}
 			TurnAroundHelp.Activated = true;
 			PlayerController.AllowTurn = true; //Was disabled by checkChair
@@ -229,8 +229,8 @@ public class Scene1 : MonoBehaviour {
 			do {
 				yield return new WaitForEndOfFrame();
 				canContinue = true;
-				foreach (Transform transform in activateObjects1) {
-					ShowHide showHide = transform.gameObject.GetComponent<ShowHide>();
+				foreach (Transform activateObject in activateObjects1) {
+					ShowHide showHide = activateObject.gameObject.GetComponent<ShowHide>();
 					if (showHide && showHide.MaxChanges > 0) {
 						canContinue = false;
 						break;
