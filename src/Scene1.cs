@@ -557,9 +557,9 @@ public class Scene1 : MonoBehaviour {
   		}
   		PlaySound.Play(GlobalData.Data.sfx_pianoC,transform.position);
   		
-  		BridgePlatform temp_platform = BridgePlatform.platforms[BridgePlatform.CurrentId];
-  		temp_platform.audio.clip = temp_platform.sfx_powerdown;
-  		temp_platform.audio.Play();
+  		BridgePlatform currentPlatform = BridgePlatform.platforms[BridgePlatform.CurrentId];
+  		currentPlatform.audio.clip = currentPlatform.sfx_powerdown;
+  		currentPlatform.audio.Play();
   		
   		// Rebuilds the links through the break platform over 0.6 s. The light turn below also
   		// lasts 0.6 s (deltaTime/0.6).
@@ -575,8 +575,8 @@ public class Scene1 : MonoBehaviour {
   			l+=Time.deltaTime/0.6f;
   		}
   		
-  		temp_platform.audio.clip = temp_platform.sfx_powerup;
-  		temp_platform.audio.Play();
+  		currentPlatform.audio.clip = currentPlatform.sfx_powerup;
+  		currentPlatform.audio.Play();
   		
   		while (!LastBridgePlatform.Reconnected) {
   			yield return new WaitForEndOfFrame();
